@@ -1,0 +1,91 @@
+using System;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using ZALTANO.Utilits.Database;
+
+namespace ZALTANO.DriversWorkSpace
+{
+	internal static class SystemHelper
+	{
+		private const int AUTO_REBOOT_COOLDOWN = 180;
+
+		private static DateTime m_lastAutoRebootQuestion;
+
+		[DllImport("coredll.dll", EntryPoint = "KernelIoControl")]
+		private static extern int KernelIoControl(int dwIoControlCode, IntPtr lpInBuf, int nInBufSize, IntPtr lpOutBuf, int nOutBufSize, ref int lpBytesReturned);
+
+		public static DateTime LastAutoRebootQuestion
+		{
+			get { return m_lastAutoRebootQuestion; }
+			set { m_lastAutoRebootQuestion = value; }
+		}
+
+		public static void HandleConnectionProblem()
+		{
+			TimeSpan timeFromLastRebootQuestion = DateTime.Now - LastAutoRebootQuestion;
+
+			if(timeFromLastRebootQuestion.TotalSeconds > AUTO_REBOOT_COOLDOWN)
+			{
+				bool isInternetConnectionExists = TestInternetConnection();
+
+				if(!isInternetConnectionExists)
+				{
+					TrySolveGPRSProblem();
+				}
+			}
+		}
+
+		public static bool TestInternetConnection()
+		{
+			Func<string, bool> isUrlAvaible = url =>
+												  {
+													  WebResponse response= null;
+													  WebRequest request;
+													  try
+													  {
+														  request = WebRequest.Create(url);
+														  response = request.GetResponse();
+														  return true;
+													  }
+													  catch
+													  {
+														  return false;
+													  }
+													  finally
+													  {
+														  if (response != null)
+														  {
+															  response.GetResponseStream().Dispose();
+														  }
+													  }
+												  };
+			bool isInternetConnectionExists = true;
+
+			if (!isUrlAvaible("http://www.ya.ru") && !isUrlAvaible("http://www.google.com") && !isUrlAvaible("http://www.vendor.example/"))
+			{
+				isInternetConnectionExists = false;
+			}
+			return isInternetConnectionExists;
+		}
+
+		private static void TrySolveGPRSProblem()
+		{
+			var tempResult = CustomMessageBox.ShowDynamic("Отсутствует GPRS соединение. Перезагрузить навигатор?", Properties.Resources.Offline);
+			if (tempResult == DialogResult.OK)
+			{
+				SoftReset();
+			}
+
+			LastAutoRebootQuestion = DateTime.Now;
+		}
+
+		private static int SoftReset()
+		{
+			Log.Add("Производится перезагрузка навигатора.");
+			int returnedBytes = 0;
+			int KernelIoControlValue = 0x0101003C;
+			return KernelIoControl(KernelIoControlValue, IntPtr.Zero, 0, IntPtr.Zero, 0, ref returnedBytes);
+		}
+	}
+}

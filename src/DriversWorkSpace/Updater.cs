@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Diagnostics;
+using System.Collections.Generic;
+using ZALTANO.SendingLogs.HardwareManager;
+using ZALTANO.DriversWorkSpace.Properties;
+
+namespace ZALTANO.DriversWorkSpace
+{
+    internal static class Updater
+    {
+        public static void InitializeUpdate(Byte[] binariesData)
+        {
+            string exeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string exePath = Path.GetDirectoryName(exeBase) + "\\Update\\";
+            string updatePath = exePath + "Update.zip";
+
+            if (!Directory.Exists(exePath)) { Directory.CreateDirectory(exePath); }
+            if (File.Exists(updatePath)) { File.Delete(updatePath); }
+            
+            using (FileStream fsUpdatingFile = File.Create(updatePath))
+              fsUpdatingFile.Write(binariesData, 0, binariesData.Length);
+      
+            KillSendingLogs();
+        }
+
+        private static void KillSendingLogs()
+        {
+            //try to kill sending logs
+            FileStream fileStream = null;
+            for (int times = 0; times < 30; times++)
+            {
+                try
+                {
+                    fileStream = new FileStream("lock", FileMode.OpenOrCreate, FileAccess.Read, FileShare.None);
+                }
+                catch
+                {
+                    Thread.Sleep(1000);
+                    continue;
+                }
+                break;
+            }
+
+            List<Process> approuches = ExProcess.GetProcesses("SendingLogs.exe");
+            foreach (Process making in approuches)
+            {
+                making.Kill();
+            }
+            if(fileStream != null) fileStream.Dispose();
+            
+        }
+
+        public static void RunUpdate()
+        {
+            string exeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string exePath = Path.GetDirectoryName(exeBase) + "\\";
+            string executablePath = exePath + "Update.exe";
+
+            if (File.Exists(executablePath)) { File.Delete(executablePath); }
+
+            byte[] bytes = Resources.ApplicationUpdater;
+            using (FileStream fsUpdatingFile = File.Create(executablePath))
+                fsUpdatingFile.Write(bytes, 0, bytes.Length);
+
+            ProcessStartInfo psiUpdater = new ProcessStartInfo(executablePath, Process.GetCurrentProcess().Id.ToString());            
+            Process.Start(psiUpdater);
+
+        }
+
+        public static void FinalizeUpdate()
+        {         
+            string exeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string executablePath = Path.GetDirectoryName(exeBase) + "\\Update.exe";
+            if (File.Exists(executablePath))
+            {
+                for (int times = 0; times < 16; times++)
+                {
+                    try
+                    {
+                        File.Delete(executablePath);
+                    }
+                    catch
+                    {
+                        Thread.Sleep(500);
+                        continue;
+                    }
+                    break;
+                }
+            }
+        }
+
+    }
+}
