@@ -307,7 +307,7 @@ namespace ZALTANO.DriversWorkSpace
                 BaudRate = 4800,
                 SendingLogTimePeriod = 300000, //5 минут
                 TerminalIsAliveTimePeriod = 300000,
-                DataBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\UTL.DataBase.sdf"
+                DataBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\UTL.DataBase.sdf"
             };
 
             return rs;
@@ -378,7 +378,7 @@ namespace ZALTANO.DriversWorkSpace
 
         private static string GetConfigFileName()
         {
-            string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string codeBase = Assembly.GetExecutingAssembly().Location;
             string path = Path.GetDirectoryName(codeBase);
             string fileName = path + "\\Config.xml";
 

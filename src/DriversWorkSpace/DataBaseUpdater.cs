@@ -58,7 +58,7 @@ namespace ZALTANO.DriversWorkSpace
         {
             bool result = false;
 
-            string assemblyDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string assemblyDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string dataBasePath = string.Format(@"{0}\{1}", assemblyDirectory, "SOLDEREX.DataBase.sdf");
             // A non-empty setting replaces the whole path, not just the folder. It is then used
             // directly as the file path.

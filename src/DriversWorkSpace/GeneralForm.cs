@@ -251,7 +251,7 @@ namespace ZALTANO.DriversWorkSpace
             bool loadDefault = true;
             try
             {
-                string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+                string codeBase = Assembly.GetExecutingAssembly().Location;
                 string path = Path.GetDirectoryName(codeBase);
 
                 string fileName = path + "\\" + logoFileName;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ZALTANO.DriversWorkSpace.Exchange;
+using Message = ZALTANO.DriversWorkSpace.Exchange.Message;
 
 namespace ZALTANO.DriversWorkSpace
 {

@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using OpenNETCF.IO.Serial;
 using System.Collections.Generic;
 using ZALTANO.Monitoring.DriversWorkSpace;
-using ZALTANO.Utilits.Database;
 using System.Data;
 
 namespace ZALTANO.DriversWorkSpace

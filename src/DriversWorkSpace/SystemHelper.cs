@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ZALTANO.Utilits.Database;
 
 namespace ZALTANO.DriversWorkSpace
 {

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Threading;
 using System.Diagnostics;
 using System.Collections.Generic;
-using ZALTANO.SendingLogs.HardwareManager;
 using ZALTANO.DriversWorkSpace.Properties;
 
 namespace ZALTANO.DriversWorkSpace
@@ -13,7 +12,7 @@ namespace ZALTANO.DriversWorkSpace
     {
         public static void InitializeUpdate(Byte[] binariesData)
         {
-            string exeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string exeBase = Assembly.GetExecutingAssembly().Location;
             string exePath = Path.GetDirectoryName(exeBase) + "\\Update\\";
             string updatePath = exePath + "Update.zip";
 
@@ -55,7 +54,7 @@ namespace ZALTANO.DriversWorkSpace
 
         public static void RunUpdate()
         {
-            string exeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string exeBase = Assembly.GetExecutingAssembly().Location;
             string exePath = Path.GetDirectoryName(exeBase) + "\\";
             string executablePath = exePath + "Update.exe";
 
@@ -72,7 +71,7 @@ namespace ZALTANO.DriversWorkSpace
 
         public static void FinalizeUpdate()
         {         
-            string exeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            string exeBase = Assembly.GetExecutingAssembly().Location;
             string executablePath = Path.GetDirectoryName(exeBase) + "\\Update.exe";
             if (File.Exists(executablePath))
             {

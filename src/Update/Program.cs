@@ -1,0 +1,9 @@
+namespace ZALTANO.DriversWorkSpace.Update
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+        }
+    }
+}

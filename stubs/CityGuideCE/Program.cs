@@ -1,0 +1,9 @@
+namespace CityGuideCE
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DispatchServer
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+        }
+    }
+}
