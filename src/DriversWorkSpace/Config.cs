@@ -11,7 +11,7 @@ using ZALTANO.DriversWorkSpace.Exchange;
 
 namespace ZALTANO.DriversWorkSpace
 {
-    internal static class Config
+    public static class Config
     {
         [Serializable]
         public class ConfigStorage
@@ -212,6 +212,8 @@ namespace ZALTANO.DriversWorkSpace
                     storage.Settings.BaudRateSpecified = true;
                     storage.Settings.TerminalIsAliveTimePeriodSpecified = true;
                     storage.Settings.SendingLogTimePeriodSpecified = true;
+                    storage.Settings.TimeBeginningSpecified = true;
+                    storage.Settings.TimeEndSpecified = true;
                     storage.Messages = Config.Messages;
                     storage.Messages.AddRange(Config.SMSMessages);
                     storage.CityGuideDirectory = Config.CityGuideDirectory;

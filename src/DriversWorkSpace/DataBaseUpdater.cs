@@ -10,7 +10,7 @@ namespace ZALTANO.DriversWorkSpace
     /// </summary>
     static class DataBaseUpdater
     {
-        private static string s_dataBasePath;
+        internal static string s_dataBasePath;
 
         private static string s_dataBaseDirectoryPath;
 

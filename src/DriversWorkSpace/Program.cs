@@ -288,7 +288,7 @@ namespace ZALTANO.DriversWorkSpace
 
 			m_messageManager.RouteRemoved += () =>
 			{
-				m_generalForm.Invoke(new Action(() => m_generalForm.UpdatingRoute()));
+				m_generalForm.Invoke(new Action(() => m_generalForm.RemovingRoute()));
 
 				Integration.CityGuide7.RemoveRoute(Config.CityGuideDirectory);
 				m_generalForm.Invoke(new Action(() => m_generalForm.RouteUpdated()));

@@ -6,6 +6,8 @@ using ZALTANO.DriversWorkSpace.Exchange;
 
 namespace ZALTANO.DriversWorkSpace {
     public partial class SettingsForm : Form {
+        private bool m_fieldValid;
+
         #region Конструкторы
 
         public SettingsForm() {
@@ -82,29 +84,29 @@ namespace ZALTANO.DriversWorkSpace {
 
         /// <summary>
         /// The ref flag is only ever cleared, never set back, so one bad field fails the whole
-        /// parse while the remaining fields are still read and colored.
+        /// parse while the remaining fields are still read and colored, each by its own parse.
         /// </summary>
         private bool TryParseConfig( out Settings settings ) {
             var result = true;
             settings = new Settings();
             settings.Description = Description.Text;
             settings.TimeBeginning = TryParseDateTime( TimeBeginning.Text, ref result );
-            TimeBeginning.BackColor = result ? Color.White : Color.Pink;
+            TimeBeginning.BackColor = m_fieldValid ? Color.White : Color.Pink;
             settings.TimeEnd = TryParseDateTime( TimeEnd.Text, ref result );
-            TimeEnd.BackColor = result ? Color.White : Color.Pink;
+            TimeEnd.BackColor = m_fieldValid ? Color.White : Color.Pink;
             // Entered in seconds, stored in milliseconds: 30 becomes 30000.
             settings.SendingInterval = TryParseInteger( SendingInterval.Text, ref result ) * 1000;
-            SendingInterval.BackColor = result ? Color.White : Color.Pink;
+            SendingInterval.BackColor = m_fieldValid ? Color.White : Color.Pink;
             settings.PollingInterval = TryParseInteger( PollingInterval.Text, ref result ) * 1000;
-            PollingInterval.BackColor = result ? Color.White : Color.Pink;
+            PollingInterval.BackColor = m_fieldValid ? Color.White : Color.Pink;
             settings.StoringInterval = TryParseInteger( StoringInterval.Text, ref result ) * 1000;
-            StoringInterval.BackColor = result ? Color.White : Color.Pink;
+            StoringInterval.BackColor = m_fieldValid ? Color.White : Color.Pink;
             settings.Server = Server.Text;
             settings.Port = TryParseInteger( Port.Text, ref result );
-            Port.BackColor = result ? Color.White : Color.Pink;
+            Port.BackColor = m_fieldValid ? Color.White : Color.Pink;
             settings.CommPort = CommPort.Text;
             settings.BaudRate = TryParseInteger( BaudRate.Text, ref result );
-            BaudRate.BackColor = result ? Color.White : Color.Pink;
+            BaudRate.BackColor = m_fieldValid ? Color.White : Color.Pink;
             settings.IndividualSettings = IndividualSettings.Checked;
 
             // Mismatched passwords leave settings.Password unset and fail the parse.
@@ -126,11 +128,13 @@ namespace ZALTANO.DriversWorkSpace {
         /// </summary>
         private Int32 TryParseInteger( String p, ref Boolean result ) {
             Int32 value = 0;
+            m_fieldValid = true;
 
             try {
                 value = Int32.Parse( p );
             }
             catch {
+                m_fieldValid = false;
                 result = false;
             }
             return value;
@@ -142,11 +146,13 @@ namespace ZALTANO.DriversWorkSpace {
         /// </summary>
         private DateTime TryParseDateTime( String p, ref Boolean result ) {
             DateTime value = DateTime.MinValue;
+            m_fieldValid = true;
 
             try {
                 value = DateTime.Parse( "01.01.0001 " + p.Trim() + ":00" );
             }
             catch {
+                m_fieldValid = false;
                 result = false;
             }
             return value;
