@@ -21,15 +21,33 @@ namespace ZALTANO.DriversWorkSpace
             {
                 try
                 {
-                    if (string.Equals(process.ProcessName, processName, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(GetProgramName(process), processName, StringComparison.OrdinalIgnoreCase))
                         result.Add(process);
                 }
-                catch (InvalidOperationException)
+                catch (SystemException)
                 {
                     // процесс завершился во время перебора
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// Имя программы процесса. Mono называет другие процессы Mono "mono" или "mono-sgen":
+        /// их программа - файл .exe из командной строки.
+        /// </summary>
+        private static string GetProgramName(Process process)
+        {
+            string commandLine = "/proc/" + process.Id + "/cmdline";
+            if (process.ProcessName.StartsWith("mono") && File.Exists(commandLine))
+            {
+                foreach (string argument in File.ReadAllText(commandLine).Split('\0'))
+                {
+                    if (argument.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
+                        return Path.GetFileNameWithoutExtension(argument.Substring(argument.LastIndexOfAny(new[] { '/', '\\' }) + 1));
+                }
+            }
+            return process.ProcessName;
         }
 
         /// <summary>

@@ -254,7 +254,7 @@ namespace ZALTANO.DriversWorkSpace
                 string codeBase = Assembly.GetExecutingAssembly().Location;
                 string path = Path.GetDirectoryName(codeBase);
 
-                string fileName = path + "\\" + logoFileName;
+                string fileName = Path.Combine(path, logoFileName);
 
                 if (System.IO.File.Exists(fileName))
                 {

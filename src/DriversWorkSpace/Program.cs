@@ -42,9 +42,8 @@ namespace ZALTANO.DriversWorkSpace
 					return;
 				}
 
-				ProcessArgs(args);
-				
 				InitializeWorkSpace();
+				ProcessArgs(args);
 				System.Windows.Forms.Application.Run(m_generalForm);
 				FinalizeWorkSpace();
 			}
@@ -241,10 +240,7 @@ namespace ZALTANO.DriversWorkSpace
 						{
 							Log.Add("Ошибка при попытке записи лога 'АРМ водителя включен.'", ex);
 						}
-						finally
-						{
-							Thread.Sleep(aliveNotificationPeriod);
-						}
+						Thread.Sleep(aliveNotificationPeriod);
 					}
 				});
 
