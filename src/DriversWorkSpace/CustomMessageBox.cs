@@ -17,7 +17,8 @@ namespace ZALTANO.DriversWorkSpace
 			QuestionLabel.Text = text;
 			if (image != null)
 			{
-				Picture.Image = image;
+				// Копия: Mono не рисует в PictureBox, стоящем не в начале окна, картинку, загруженную из BMP.
+				Picture.Image = new Bitmap(image);
 			}
 			else
 			{
