@@ -331,6 +331,7 @@ namespace ZALTANO.DriversWorkSpace
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.MinimizeBox = false;
             this.Name = "GeneralForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "GeneralForm";
             this.TopMost = true;
             this.ResumeLayout(false);
