@@ -31,6 +31,7 @@ namespace DriversWorkplace.Tests
         {
             Directory.CreateDirectory(m_folder);
             Config.Load();
+            Config.Settings = Config.GetDefaultSettings();
             Config.Settings.DataBaseDirectory = m_folder + "\\Screens.DataBase.sdf";
             DataBase.Initialize();
             Config.Messages = new List<Message> { new Message { Id = "m1", Text = "Стою в пробке" }, new Message { Id = "m2", Text = "Еду на базу" } };
