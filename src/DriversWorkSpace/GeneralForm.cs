@@ -135,6 +135,8 @@ namespace ZALTANO.DriversWorkSpace
         public void RouteUpdated()
         {
             m_warningForm.Close();
+            // Mono ignores Close while another modal form is the active one (MessagesForm after its settings)
+            m_warningForm.Dispose();
         }
 
         public HaulForm HaulForm { get; private set; }

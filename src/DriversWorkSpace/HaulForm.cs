@@ -232,6 +232,7 @@ namespace ZALTANO.DriversWorkSpace
 			Location = new Point(0, 0);
 			MinimizeBox = false;
 			Name = "HaulForm";
+			StartPosition = FormStartPosition.Manual;
 			TopMost = true;
 			WindowState = FormWindowState.Maximized;
 			Load += new EventHandler(HaulForm_Load);

@@ -228,6 +228,7 @@ namespace ZALTANO.DriversWorkSpace
 			Location = new Point(0, 0);
 			MinimizeBox = false;
 			Name = "MessagesForm";
+			StartPosition = FormStartPosition.Manual;
 			TopMost = true;
 			WindowState = FormWindowState.Maximized;
 			ResumeLayout(false);

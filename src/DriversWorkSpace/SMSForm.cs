@@ -173,6 +173,7 @@ namespace ZALTANO.DriversWorkSpace
 			Location = new Point(0, 0);
 			MinimizeBox = false;
 			Name = "SMSForm";
+			StartPosition = FormStartPosition.Manual;
 			TopMost = true;
 			WindowState = FormWindowState.Maximized;
 			ResumeLayout(false);
