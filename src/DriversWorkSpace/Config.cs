@@ -193,10 +193,6 @@ namespace ZALTANO.DriversWorkSpace
                 if (Config.Changed)
                 {
                     string fileName = GetConfigFileName();
-                    if (System.IO.File.Exists(fileName))
-                    {
-                        System.IO.File.Delete(fileName);
-                    }
 
                     ConfigStorage storage = new ConfigStorage();
                     storage.Id = Config.Id;
@@ -230,9 +226,18 @@ namespace ZALTANO.DriversWorkSpace
 
                     CryptData(buffer);
 
-                    using (FileStream stream = System.IO.File.OpenWrite(fileName))
+                    //прежний файл заменяется только записанным целиком новым
+                    using (FileStream stream = System.IO.File.Create(fileName + ".new"))
                     {
                         stream.Write(buffer, 0, buffer.Length);
+                    }
+                    if (System.IO.File.Exists(fileName))
+                    {
+                        System.IO.File.Replace(fileName + ".new", fileName, null);
+                    }
+                    else
+                    {
+                        System.IO.File.Move(fileName + ".new", fileName);
                     }
 
                     Changed = false;

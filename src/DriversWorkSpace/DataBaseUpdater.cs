@@ -108,14 +108,6 @@ namespace ZALTANO.DriversWorkSpace
                 result = version == null || version != DATABASE_VERSION;
             }
 
-            // This writes the version as an update or an insert, depending on whether the row
-            // exists. The literal is compared with DATABASE_VERSION on the next start, so both
-            // must hold the same text for the check to report no change.
-            if (result) DataBaseSupport.ExecuteConditionalNonQuery(s_connection,
-                "SELECT 1 FROM Info WHERE Id = 'DATABASE_VERSION'",
-                "UPDATE Info SET Value = '0.0.0.8' WHERE Id = 'DATABASE_VERSION'",
-                "INSERT INTO Info(Id, Value) VALUES ('DATABASE_VERSION','0.0.0.8')");
-
             return result;
         }
 
@@ -125,6 +117,15 @@ namespace ZALTANO.DriversWorkSpace
         private static void UpdateDataBase()
         {
             UpdateTables();
+
+            // The version is written only after the tables stand, so a failed creation is tried
+            // again on the next start. This writes it as an update or an insert, depending on
+            // whether the row exists. The literal is compared with DATABASE_VERSION on the next
+            // start, so both must hold the same text for the check to report no change.
+            DataBaseSupport.ExecuteConditionalNonQuery(s_connection,
+                "SELECT 1 FROM Info WHERE Id = 'DATABASE_VERSION'",
+                "UPDATE Info SET Value = '0.0.0.8' WHERE Id = 'DATABASE_VERSION'",
+                "INSERT INTO Info(Id, Value) VALUES ('DATABASE_VERSION','0.0.0.8')");
         }
 
         /// <summary>

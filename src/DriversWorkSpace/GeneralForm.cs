@@ -216,7 +216,7 @@ namespace ZALTANO.DriversWorkSpace
                 int dX = e.X - m_lastMouseX;
                 int dY = e.Y - m_lastMouseY;
 
-                if (m_moved || dX > 7 || dY > 7)
+                if (m_moved || Math.Abs(dX) > 7 || Math.Abs(dY) > 7)
                 {
                     if (dX != 0 || dY != 0)
                     {
@@ -251,6 +251,7 @@ namespace ZALTANO.DriversWorkSpace
                 throw new ArgumentException("Имя файла лого должно быть.");
 
             bool loadDefault = true;
+            Image previousLogo = Logo.Image;
             try
             {
                 string codeBase = Assembly.GetExecutingAssembly().Location;
@@ -273,6 +274,14 @@ namespace ZALTANO.DriversWorkSpace
             {
                 Logo.Image = defaultLogo;
             }
+            else
+            {
+                defaultLogo.Dispose();
+            }
+
+            // прежнее лого освобождается, чтобы при смене состояний не копились старые изображения
+            if (previousLogo != null)
+                previousLogo.Dispose();
 
             if (Logo.Image != null)
             {

@@ -80,7 +80,7 @@ namespace ZALTANO.DriversWorkSpace
             List<Process> processes = ExProcess.GetProcesses(processName);
             foreach (var p in processes) 
             {
-                if (p != currentProcess) 
+                if (p.Id != currentProcess.Id) 
                 {
                     process = p;
                     break;

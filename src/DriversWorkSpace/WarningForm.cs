@@ -88,6 +88,13 @@ namespace ZALTANO.DriversWorkSpace
 			{ 
 				m_warningText = value;
 
+				// в кеше остался старый текст: изображение рисуется заново при следующей отрисовке
+				if (m_cache != null)
+				{
+					m_cache.Dispose();
+					m_cache = null;
+				}
+
 				Invalidate();
 			}
 
@@ -129,11 +136,12 @@ namespace ZALTANO.DriversWorkSpace
 		{
 			if (m_cache == null)
 			{
-				// рисуется только при самом первом обращении,
-				// в дальнейшем используется кешированное изображение
+				// рисуется при первом обращении и после смены текста,
+				// в остальных случаях используется кешированное изображение
 				m_cache = new Bitmap(Width, Height);
 				Graphics graphics = Graphics.FromImage(m_cache);
-				graphics.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+				using (SolidBrush brush = new SolidBrush(BackColor))
+					graphics.FillRectangle(brush, ClientRectangle);
 
 				IntPtr hdc = graphics.GetHdc();
 				IntPtr windowHdc = IntPtr.Zero;
@@ -177,6 +185,7 @@ namespace ZALTANO.DriversWorkSpace
 				{
 					// Очистка контекста
 					graphics.ReleaseHdc(hdc);
+					graphics.Dispose();
 
 					if (windowHdc != IntPtr.Zero)
 						ReleaseDC(IntPtr.Zero, windowHdc);
@@ -190,8 +199,8 @@ namespace ZALTANO.DriversWorkSpace
 
 		private int ConvertColorToWin32(Color color)
 		{
+			// COLORREF имеет вид 0x00BBGGRR: старший байт (альфа) остаётся нулевым
 			int win32 = 0;
-			win32 = ((int)color.A) << 24;
 			win32 += (int)(color.B) << 16;
 			win32 += (int)(color.G) << 8;
 			win32 += (int)color.R;

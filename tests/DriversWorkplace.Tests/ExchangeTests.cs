@@ -215,6 +215,24 @@ namespace DriversWorkplace.Tests
             Assert.Single(Lines(), l => l.StartsWith("SendMessage "));
         }
 
+        [Fact]
+        public void UnsentMonitoringDataIsStoredOnlyUnderTheLockOfItsList()
+        {
+            File.WriteAllText(Path.Combine(m_messages, "Failed.txt"), "Сервер недоступен");
+            StartManager();
+            typeof(MessageManager).GetField("WRITE_FAIL_DATA_TIMEOUT", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m_manager, TimeSpan.Zero);
+            m_manager.Start();
+            // The test holds the list's lock as SendMonitoringData does while it adds: the failure path waits for it.
+            lock (Field("m_syncDataMonitoring"))
+            {
+                m_manager.SendMonitoringData(new MonitoringData { Time = DateTime.UtcNow, Latitude = 55.75, Longitude = 37.62 });
+                Wait(() => { lock (m_errors) return m_errors.Count >= 2; });
+                Thread.Sleep(1000);
+                Assert.Equal(0, Count("MonitoringData", 0));
+            }
+            Wait(() => Count("MonitoringData", 0) == 1);
+        }
+
         private void StartManager()
         {
             m_manager = new MessageManager { IdWorkSpace = "ws1", Server = "127.0.0.1", Port = m_port, SleepInterval = 300 };

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Scroller;
@@ -200,6 +201,64 @@ namespace DriversWorkplace.Tests
             Assert.Null(list.SelectedItem);
             Tap(list, 10);
             Assert.Same(haul.CurrentRouteData.RoutePoints[(offset + 10) / 100], list.SelectedItem.Value);
+        }
+
+        [Fact]
+        public void LogoIsDraggedLeftAndUp()
+        {
+            var logo = Find(m_general, "Logo");
+            m_general.Location = new Point(200, 200);
+            Action<string, int> mouse = (handler, xy) => typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(logo, new object[] { new MouseEventArgs(MouseButtons.Left, 1, xy, xy, 0) });
+            mouse("OnMouseDown", 50);
+            mouse("OnMouseMove", 30);
+
+            Assert.Equal(new Point(180, 180), m_general.Location);
+            Assert.Equal(new Point(180, 180), Config.GeneralFormPosition);
+        }
+
+        [Fact]
+        public void WarningFormDrawsTextSetAfterItsFirstPaint()
+        {
+            string drawn = NativeErrors(() =>
+            {
+                using (var warning = new WarningForm { WarningText = "Обновление маршрута" })
+                {
+                    warning.Show();
+                    warning.Refresh();
+                    warning.WarningText = "Удаление маршрута";
+                    warning.Refresh();
+                }
+            });
+            Assert.Contains("DrawText \"Обновление маршрута\"", drawn);
+            Assert.Contains("DrawText \"Удаление маршрута\"", drawn);
+        }
+
+        [DllImport("libc")]
+        private static extern int dup(int fd);
+
+        [DllImport("libc")]
+        private static extern int dup2(int fd, int target);
+
+        [DllImport("libc")]
+        private static extern int close(int fd);
+
+        /// <summary>
+        /// What native code (the coredll stand-in) writes to stderr while action runs.
+        /// </summary>
+        private static string NativeErrors(Action action)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dw-stderr-" + Guid.NewGuid().ToString("N"));
+            int saved = dup(2);
+            using (var stream = new FileStream(file, FileMode.Create))
+            {
+                dup2((int)stream.SafeFileHandle.DangerousGetHandle(), 2);
+                try { action(); }
+                finally { dup2(saved, 2); close(saved); }
+            }
+            string text = File.ReadAllText(file);
+            File.Delete(file);
+            return text;
         }
 
         [Theory]

@@ -55,6 +55,24 @@ namespace DriversWorkplace.Tests
         }
 
         [Fact]
+        public void FailedSaveKeepsTheSavedConfiguration()
+        {
+            Config.Load();
+            Config.Id = Guid.NewGuid();
+            Config.Settings.Server = "127.0.0.1";
+            Config.Save();
+
+            // Text cut inside a surrogate pair cannot be written as XML.
+            Config.Settings.Description = "Машина 7 \uD83D";
+            Config.Id = Guid.NewGuid();
+            Assert.Throws<InvalidOperationException>(() => Config.Save());
+
+            Config.Settings = new Settings();
+            Config.Load();
+            Assert.Equal("127.0.0.1", Config.Settings.Server);
+        }
+
+        [Fact]
         public void PlainConfigurationLoadsAndDefaultsFillWhatIsEmpty()
         {
             var storage = new Config.ConfigStorage

@@ -282,7 +282,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
                             m_sendDataFailMark = DateTime.UtcNow;
                         else if (DateTime.UtcNow - m_sendDataFailMark > WRITE_FAIL_DATA_TIMEOUT)
                         {
-                            PrepareDataAndPush(SaveDataToDB);
+                            lock (m_syncDataMonitoring) PrepareDataAndPush(SaveDataToDB);
                             m_sendDataFailMark = DateTime.UtcNow;
                         }
 
@@ -290,7 +290,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
                             m_sendMessagesFailMark = DateTime.UtcNow;
                         else if (DateTime.UtcNow - m_sendMessagesFailMark > WRITE_FAIL_DATA_TIMEOUT)
                         {
-                            SaveMessagesToDB(m_messages);
+                            lock (((System.Collections.ICollection)m_messages).SyncRoot) SaveMessagesToDB(m_messages);
                             m_sendMessagesFailMark = DateTime.UtcNow;
                         }
 
@@ -298,7 +298,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
                             m_sendSMSMessagesFailMark = DateTime.UtcNow;
                         else if (DateTime.UtcNow - m_sendSMSMessagesFailMark > WRITE_FAIL_DATA_TIMEOUT)
                         {
-                            SaveSMSMessagesToDB(m_SMSMessages);
+                            lock (((System.Collections.ICollection)m_SMSMessages).SyncRoot) SaveSMSMessagesToDB(m_SMSMessages);
                             m_sendSMSMessagesFailMark = DateTime.UtcNow;
                         }
                     }
@@ -537,7 +537,8 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
                 if (sendData == null) sendData = new MonitoringData[SEND_DATA_COUNT];
                 m_monitoringData.CopyTo(currentIndex, sendData, 0, SEND_DATA_COUNT);
                 pushingMethod(sendData);
-                currentIndex += SEND_DATA_COUNT;
+                // отправленная пачка убирается из списка, чтобы после сбоя следующей не уйти повторно
+                m_monitoringData.RemoveRange(currentIndex, SEND_DATA_COUNT);
             }
 
             if (currentIndex < m_monitoringData.Count)
