@@ -193,6 +193,7 @@ namespace ZALTANO.DriversWorkSpace
                 if (Config.Changed)
                 {
                     string fileName = GetConfigFileName();
+                    string newFileName = fileName + ".new";
 
                     ConfigStorage storage = new ConfigStorage();
                     storage.Id = Config.Id;
@@ -227,17 +228,17 @@ namespace ZALTANO.DriversWorkSpace
                     CryptData(buffer);
 
                     //прежний файл заменяется только записанным целиком новым
-                    using (FileStream stream = System.IO.File.Create(fileName + ".new"))
+                    using (FileStream stream = System.IO.File.Create(newFileName))
                     {
                         stream.Write(buffer, 0, buffer.Length);
                     }
                     if (System.IO.File.Exists(fileName))
                     {
-                        System.IO.File.Replace(fileName + ".new", fileName, null);
+                        System.IO.File.Replace(newFileName, fileName, null);
                     }
                     else
                     {
-                        System.IO.File.Move(fileName + ".new", fileName);
+                        System.IO.File.Move(newFileName, fileName);
                     }
 
                     Changed = false;

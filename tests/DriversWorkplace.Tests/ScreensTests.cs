@@ -78,10 +78,10 @@ namespace DriversWorkplace.Tests
             return (List<KListItem>)typeof(KListControl).GetField("m_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
         }
 
-        private static void Mouse(KListControl list, string handler, int y)
+        private static void Mouse(Control control, string handler, int y, int x = 100)
         {
             typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 100, y, 0) });
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         }
 
         private static void Tap(KListControl list, int y)
@@ -208,10 +208,8 @@ namespace DriversWorkplace.Tests
         {
             var logo = Find(m_general, "Logo");
             m_general.Location = new Point(200, 200);
-            Action<string, int> mouse = (handler, xy) => typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(logo, new object[] { new MouseEventArgs(MouseButtons.Left, 1, xy, xy, 0) });
-            mouse("OnMouseDown", 50);
-            mouse("OnMouseMove", 30);
+            Mouse(logo, "OnMouseDown", 50, 50);
+            Mouse(logo, "OnMouseMove", 30, 30);
 
             Assert.Equal(new Point(180, 180), m_general.Location);
             Assert.Equal(new Point(180, 180), Config.GeneralFormPosition);

@@ -530,22 +530,22 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
 
         private void PrepareDataAndPush(Action<MonitoringData[]> pushingMethod)
         {
-            int currentIndex = 0;
             MonitoringData[] sendData = null;
-            while ((currentIndex + SEND_DATA_COUNT) < m_monitoringData.Count)
+            // пачки берутся с начала списка: отправленная пачка убирается из него,
+            // чтобы после сбоя следующей не уйти повторно
+            while (m_monitoringData.Count > SEND_DATA_COUNT)
             {
                 if (sendData == null) sendData = new MonitoringData[SEND_DATA_COUNT];
-                m_monitoringData.CopyTo(currentIndex, sendData, 0, SEND_DATA_COUNT);
+                m_monitoringData.CopyTo(0, sendData, 0, SEND_DATA_COUNT);
                 pushingMethod(sendData);
-                // отправленная пачка убирается из списка, чтобы после сбоя следующей не уйти повторно
-                m_monitoringData.RemoveRange(currentIndex, SEND_DATA_COUNT);
+                m_monitoringData.RemoveRange(0, SEND_DATA_COUNT);
             }
 
-            if (currentIndex < m_monitoringData.Count)
+            if (m_monitoringData.Count > 0)
             {
-                int dataCount = m_monitoringData.Count - currentIndex;
+                int dataCount = m_monitoringData.Count;
                 var lastData = new MonitoringData[dataCount];
-                m_monitoringData.CopyTo(currentIndex, lastData, 0, dataCount);
+                m_monitoringData.CopyTo(0, lastData, 0, dataCount);
                 pushingMethod(lastData);
             }
 
