@@ -11,7 +11,7 @@ namespace ZALTANO.DriversWorkSpace
         /// <summary>
         /// Проверка существования таблицы.
         /// </summary>
-        public static bool TableExsist(SqlCeConnection connection, string tableName)
+        public static bool TableExists(SqlCeConnection connection, string tableName)
         {
             using (SqlCeCommand command = new SqlCeCommand(
                 "SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = @name", connection))

@@ -93,7 +93,7 @@ namespace ZALTANO.DriversWorkSpace
         {
             // A missing Info table means a new or pre-versioning database, which is treated as a
             // version change.
-            bool result = !DataBaseSupport.TableExsist(s_connection, "Info");
+            bool result = !DataBaseSupport.TableExists(s_connection, "Info");
 
             if (result) DataBaseSupport.ExecuteNonQuery(s_connection,
                 "CREATE TABLE Info(" +
@@ -142,14 +142,14 @@ namespace ZALTANO.DriversWorkSpace
                 "Cache",
                 "UnsentSMSMessages"
             };
-            if (!DataBaseSupport.TableExsist(s_connection, tt[0]))
+            if (!DataBaseSupport.TableExists(s_connection, tt[0]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                             string.Format("CREATE TABLE {0}(" +
                             "Id uniqueidentifier PRIMARY KEY, " +
                             "Value nvarchar(4000), " +
                             "Sended bit)", tt[0]));
 
-            if (!DataBaseSupport.TableExsist(s_connection, tt[1]))
+            if (!DataBaseSupport.TableExists(s_connection, tt[1]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                             string.Format("CREATE TABLE {0}(" +
                             "Id uniqueidentifier PRIMARY KEY, " +
@@ -157,7 +157,7 @@ namespace ZALTANO.DriversWorkSpace
                             "MessageId nvarchar(4000), " +
                             "Sended bit)", tt[1]));
 
-            if (!DataBaseSupport.TableExsist(s_connection, tt[2]))
+            if (!DataBaseSupport.TableExists(s_connection, tt[2]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                     string.Format(@"CREATE TABLE {0}(Id uniqueidentifier PRIMARY KEY
                         , Time datetime
@@ -168,11 +168,11 @@ namespace ZALTANO.DriversWorkSpace
 
             // Cache uses a text key rather than a GUID, and it has no Sended flag, so the size
             // purge never removes it.
-            if (!DataBaseSupport.TableExsist(s_connection, tt[3]))
+            if (!DataBaseSupport.TableExists(s_connection, tt[3]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                     string.Format("CREATE TABLE {0}(Id nvarchar(50) PRIMARY KEY, Value nvarchar(4000))", tt[3]));
 
-            if (!DataBaseSupport.TableExsist(s_connection, tt[4]))
+            if (!DataBaseSupport.TableExists(s_connection, tt[4]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                             string.Format("CREATE TABLE {0}(" +
                             "Id uniqueidentifier PRIMARY KEY, " +

@@ -409,11 +409,11 @@ namespace ZALTANO.DriversWorkSpace
 			{
 				try
 				{
-					RouteGetRoute requestRuote = new RouteGetRoute()
+					RouteGetRoute requestRoute = new RouteGetRoute()
 					{
 						HaulId = m_currentRouteData.RoutePoints.First().HaulId
 					};
-					HaulForm.SendServiceMessage(requestRuote);
+					HaulForm.SendServiceMessage(requestRoute);
 				}
 				catch (Exception ex)
 				{

@@ -348,9 +348,9 @@ namespace ZALTANO.DriversWorkSpace
 					}
 					else
 					{
-						List<Exchange.Message> smsMessgaes = Config.SMSMessages;
-						smsMessgaes.Add(message);
-						Config.SMSMessages = smsMessgaes;
+						List<Exchange.Message> smsMessages = Config.SMSMessages;
+						smsMessages.Add(message);
+						Config.SMSMessages = smsMessages;
 						m_generalForm.Invoke(new Action(() => m_generalForm.UpdateSmsMessagesList()));
 					}
 				}

@@ -199,8 +199,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.TimeBeginning.Name = "TimeBeginning";
             this.TimeBeginning.Size = new System.Drawing.Size( 101, 21 );
             this.TimeBeginning.TabIndex = 2;
-            this.TimeBeginning.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.TimeBeginning.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.TimeBeginning.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.TimeBeginning.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // TimeEnd
             // 
@@ -210,8 +210,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.TimeEnd.Name = "TimeEnd";
             this.TimeEnd.Size = new System.Drawing.Size( 100, 21 );
             this.TimeEnd.TabIndex = 3;
-            this.TimeEnd.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.TimeEnd.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.TimeEnd.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.TimeEnd.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // SendingInterval
             // 
@@ -221,8 +221,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.SendingInterval.Name = "SendingInterval";
             this.SendingInterval.Size = new System.Drawing.Size( 100, 21 );
             this.SendingInterval.TabIndex = 4;
-            this.SendingInterval.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.SendingInterval.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.SendingInterval.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.SendingInterval.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // PollingInterval
             // 
@@ -232,8 +232,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.PollingInterval.Name = "PollingInterval";
             this.PollingInterval.Size = new System.Drawing.Size( 100, 21 );
             this.PollingInterval.TabIndex = 5;
-            this.PollingInterval.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.PollingInterval.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.PollingInterval.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.PollingInterval.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // StoringInterval
             // 
@@ -243,8 +243,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.StoringInterval.Name = "StoringInterval";
             this.StoringInterval.Size = new System.Drawing.Size( 100, 21 );
             this.StoringInterval.TabIndex = 6;
-            this.StoringInterval.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.StoringInterval.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.StoringInterval.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.StoringInterval.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // Server
             // 
@@ -254,8 +254,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.Server.Name = "Server";
             this.Server.Size = new System.Drawing.Size( 100, 21 );
             this.Server.TabIndex = 7;
-            this.Server.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.Server.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.Server.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.Server.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // Port
             // 
@@ -265,8 +265,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.Port.Name = "Port";
             this.Port.Size = new System.Drawing.Size( 100, 21 );
             this.Port.TabIndex = 8;
-            this.Port.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.Port.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.Port.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.Port.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // CommPort
             // 
@@ -276,8 +276,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.CommPort.Name = "CommPort";
             this.CommPort.Size = new System.Drawing.Size( 100, 21 );
             this.CommPort.TabIndex = 9;
-            this.CommPort.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.CommPort.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.CommPort.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.CommPort.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // BaudRate
             // 
@@ -287,8 +287,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.BaudRate.Name = "BaudRate";
             this.BaudRate.Size = new System.Drawing.Size( 100, 21 );
             this.BaudRate.TabIndex = 10;
-            this.BaudRate.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.BaudRate.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.BaudRate.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.BaudRate.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // Password
             // 
@@ -299,8 +299,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.Password.PasswordChar = '*';
             this.Password.Size = new System.Drawing.Size( 100, 21 );
             this.Password.TabIndex = 11;
-            this.Password.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.Password.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.Password.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.Password.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // CityGuideDirectory
             // 
@@ -310,8 +310,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.CityGuideDirectory.Name = "CityGuideDirectory";
             this.CityGuideDirectory.Size = new System.Drawing.Size( 263, 21 );
             this.CityGuideDirectory.TabIndex = 13;
-            this.CityGuideDirectory.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.CityGuideDirectory.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.CityGuideDirectory.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.CityGuideDirectory.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // IndividualSettings
             // 
@@ -332,8 +332,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.Description.Name = "Description";
             this.Description.Size = new System.Drawing.Size( 341, 21 );
             this.Description.TabIndex = 1;
-            this.Description.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.Description.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.Description.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.Description.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // ConfirmPassword
             // 
@@ -344,8 +344,8 @@ namespace ZALTANO.DriversWorkSpace {
             this.ConfirmPassword.PasswordChar = '*';
             this.ConfirmPassword.Size = new System.Drawing.Size( 100, 21 );
             this.ConfirmPassword.TabIndex = 12;
-            this.ConfirmPassword.GotFocus += new System.EventHandler( this.Elments_GotFocus );
-            this.ConfirmPassword.LostFocus += new System.EventHandler( this.Elments_LostFocus );
+            this.ConfirmPassword.GotFocus += new System.EventHandler( this.Elements_GotFocus );
+            this.ConfirmPassword.LostFocus += new System.EventHandler( this.Elements_LostFocus );
             // 
             // VersionLabel
             // 

@@ -173,11 +173,11 @@ namespace ZALTANO.DriversWorkSpace {
         /// <summary>
         /// The on-screen keyboard is shown only while an edit box has focus.
         /// </summary>
-        private void Elments_GotFocus( object sender, EventArgs e ) {
+        private void Elements_GotFocus( object sender, EventArgs e ) {
             InputPanel.Enabled = true;
         }
 
-        private void Elments_LostFocus( object sender, EventArgs e ) {
+        private void Elements_LostFocus( object sender, EventArgs e ) {
             InputPanel.Enabled = false;
         }
 

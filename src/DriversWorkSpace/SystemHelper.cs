@@ -37,7 +37,7 @@ namespace ZALTANO.DriversWorkSpace
 
 		public static bool TestInternetConnection()
 		{
-			Func<string, bool> isUrlAvaible = url =>
+			Func<string, bool> isUrlAvailable = url =>
 												  {
 													  WebResponse response= null;
 													  WebRequest request;
@@ -61,7 +61,7 @@ namespace ZALTANO.DriversWorkSpace
 												  };
 			bool isInternetConnectionExists = true;
 
-			if (!isUrlAvaible("http://www.ya.ru") && !isUrlAvaible("http://www.google.com") && !isUrlAvaible("http://www.vendor.example/"))
+			if (!isUrlAvailable("http://www.ya.ru") && !isUrlAvailable("http://www.google.com") && !isUrlAvailable("http://www.vendor.example/"))
 			{
 				isInternetConnectionExists = false;
 			}

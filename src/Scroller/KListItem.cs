@@ -31,14 +31,14 @@ namespace Scroller
         }
 
         /// <summary>
-        /// Высота текста элемента, уложенного в ширину <paramref name="boundsWidh"/>.
+        /// Высота текста элемента, уложенного в ширину <paramref name="boundsWidth"/>.
         /// </summary>
-        public virtual int CalculateBoundsHeight(float boundsWidh)
+        public virtual int CalculateBoundsHeight(float boundsWidth)
         {
             using (Bitmap bitmap = new Bitmap(1, 1))
             using (Graphics g = Graphics.FromImage(bitmap))
             {
-                SizeF size = g.MeasureString(m_text ?? String.Empty, m_parent.Font, (int)boundsWidh, m_stringFormat);
+                SizeF size = g.MeasureString(m_text ?? String.Empty, m_parent.Font, (int)boundsWidth, m_stringFormat);
                 return (int)Math.Ceiling(size.Height) + 2;
             }
         }

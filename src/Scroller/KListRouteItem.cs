@@ -40,10 +40,10 @@ namespace Scroller
         /// Measures text in the width left after the index column (two font sizes) and state column
         /// (one font size) that Render reserves, so height fits the middle column.
         /// </summary>
-        public override int CalculateBoundsHeight(float boundsWidh)
+        public override int CalculateBoundsHeight(float boundsWidth)
         {
             float offsetWidth = m_parent.Font.Size * 3;
-            return base.CalculateBoundsHeight(boundsWidh - offsetWidth );             
+            return base.CalculateBoundsHeight(boundsWidth - offsetWidth );             
         }
         
         public override void Render(Graphics g, Rectangle bounds)
