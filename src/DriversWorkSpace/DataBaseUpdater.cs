@@ -134,7 +134,7 @@ namespace ZALTANO.DriversWorkSpace
         private static void UpdateTables()
         {
             // The order of the names matters: each block below refers to its table by index.
-            var tt = new[]
+            var tableNames = new[]
             {
                 "MonitoringData", 
                 "UnsentMessages",
@@ -142,44 +142,44 @@ namespace ZALTANO.DriversWorkSpace
                 "Cache",
                 "UnsentSMSMessages"
             };
-            if (!DataBaseSupport.TableExists(s_connection, tt[0]))
+            if (!DataBaseSupport.TableExists(s_connection, tableNames[0]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                             string.Format("CREATE TABLE {0}(" +
                             "Id uniqueidentifier PRIMARY KEY, " +
                             "Value nvarchar(4000), " +
-                            "Sended bit)", tt[0]));
+                            "Sended bit)", tableNames[0]));
 
-            if (!DataBaseSupport.TableExists(s_connection, tt[1]))
+            if (!DataBaseSupport.TableExists(s_connection, tableNames[1]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                             string.Format("CREATE TABLE {0}(" +
                             "Id uniqueidentifier PRIMARY KEY, " +
                             "Time datetime, " +
                             "MessageId nvarchar(4000), " +
-                            "Sended bit)", tt[1]));
+                            "Sended bit)", tableNames[1]));
 
-            if (!DataBaseSupport.TableExists(s_connection, tt[2]))
+            if (!DataBaseSupport.TableExists(s_connection, tableNames[2]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                     string.Format(@"CREATE TABLE {0}(Id uniqueidentifier PRIMARY KEY
                         , Time datetime
                         , Message nvarchar(4000)
                         , Exception nvarchar(4000)
-                        , Sended bit)",tt[2]));
+                        , Sended bit)",tableNames[2]));
 
 
             // Cache uses a text key rather than a GUID, and it has no Sended flag, so the size
             // purge never removes it.
-            if (!DataBaseSupport.TableExists(s_connection, tt[3]))
+            if (!DataBaseSupport.TableExists(s_connection, tableNames[3]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
-                    string.Format("CREATE TABLE {0}(Id nvarchar(50) PRIMARY KEY, Value nvarchar(4000))", tt[3]));
+                    string.Format("CREATE TABLE {0}(Id nvarchar(50) PRIMARY KEY, Value nvarchar(4000))", tableNames[3]));
 
-            if (!DataBaseSupport.TableExists(s_connection, tt[4]))
+            if (!DataBaseSupport.TableExists(s_connection, tableNames[4]))
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                             string.Format("CREATE TABLE {0}(" +
                             "Id uniqueidentifier PRIMARY KEY, " +
                             "Time datetime, " +
                             "MessageId nvarchar(4000), " +
                             "DeliveryId nvarchar(4000), " +
-                            "Sended bit)", tt[4]));
+                            "Sended bit)", tableNames[4]));
         }
 
         /// <summary>
@@ -187,10 +187,10 @@ namespace ZALTANO.DriversWorkSpace
         /// </summary>
         private static void ClearDataBase()
         {
-            FileInfo dataBaseDirectoryInfo = new FileInfo(s_dataBasePath);
+            FileInfo dataBaseFileInfo = new FileInfo(s_dataBasePath);
             // 33554432 bytes is 32 MiB. Only records already marked as sent are deleted, so unsent
             // data survives even when the file stays above this size.
-            if (dataBaseDirectoryInfo.Length > 33554432L)
+            if (dataBaseFileInfo.Length > 33554432L)
             {
                 DataBaseSupport.ExecuteNonQuery(s_connection,
                     "DELETE FROM MonitoringData WHERE Sended = 1");

@@ -310,7 +310,7 @@ namespace ZALTANO.DriversWorkSpace
 		{
 			lock (m_syncRefresh)
 			{
-				bool containsRoutePoints = false;
+				bool hasUnvisitedPoints = false;
 				// The lock order is m_syncRefresh first, then the SyncRoot of Config.Messages.
 				// Other code taking both locks must use the same order, or the two can deadlock.
 				lock (((System.Collections.ICollection)Config.Messages).SyncRoot)
@@ -320,25 +320,25 @@ namespace ZALTANO.DriversWorkSpace
 					{
 						foreach (RoutePoint item in m_currentRouteData.RoutePoints)
 						{
-							string capItem;
+							string caption;
 							if(item.Description!= null && item.Description.Length > 0)
-								capItem = item.Description;
+								caption = item.Description;
 							else
-								capItem = "Адрес: " + (item.Text??"[Ошибка передачи информации]");
+								caption = "Адрес: " + (item.Text??"[Ошибка передачи информации]");
 
 							DeliveryList.AddRouteItem(
-								capItem,
+								caption,
 								item.Index,
 								item.State,
 								item
 								);
 							// The route request button is enabled only while at least one point is
 							// still in the same state that allows confirming a visit.
-							containsRoutePoints |= (item.State == СостояниеПосещенияТочкиМаршрутаСопровождения._);
+							hasUnvisitedPoints |= (item.State == СостояниеПосещенияТочкиМаршрутаСопровождения._);
 						}
 					}
 				}
-				this.ActualRouteButton.Enabled = containsRoutePoints;
+				this.ActualRouteButton.Enabled = hasUnvisitedPoints;
 				base.Refresh();
 			}
 		}
@@ -437,11 +437,11 @@ namespace ZALTANO.DriversWorkSpace
 			RollbackButton.Enabled = false;
 			if (itemSelected)
 			{
-				var val = this.DeliveryList.SelectedItem.Value as RoutePoint;
-				if (val != null)
+				var routePoint = this.DeliveryList.SelectedItem.Value as RoutePoint;
+				if (routePoint != null)
 				{
-					bool isWarehouse = val.IsWarehouse;
-					var state = val.State;
+					bool isWarehouse = routePoint.IsWarehouse;
+					var state = routePoint.State;
 					bool readyToBeConfirmed = (state == СостояниеПосещенияТочкиМаршрутаСопровождения._);
 					// Warehouse points can never be confirmed or get an SMS. They can still be
 					// rolled back when in the confirmable state.

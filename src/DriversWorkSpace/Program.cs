@@ -65,7 +65,7 @@ namespace ZALTANO.DriversWorkSpace
 
 		private static void ProcessArgs(string[] args)
 		{
-			bool isModemResetRequired = false;
+			bool isAfterUpdate = false;
 
 			foreach (var arg in args)
 			{
@@ -73,13 +73,13 @@ namespace ZALTANO.DriversWorkSpace
 				{
 					case ("/AfterUpdate"):
 						{
-							isModemResetRequired = true;
+							isAfterUpdate = true;
 							break;
 						}
 				}
 			}
 
-			if (isModemResetRequired)
+			if (isAfterUpdate)
 			{
 				Updater.FinalizeUpdate();
 

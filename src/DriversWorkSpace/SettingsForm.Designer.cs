@@ -30,7 +30,7 @@ namespace ZALTANO.DriversWorkSpace {
             this.Description = new System.Windows.Forms.TextBox();
             this.ConfirmPassword = new System.Windows.Forms.TextBox();
             this.VersionLabel = new System.Windows.Forms.Label();
-            this.overviewButton = new System.Windows.Forms.Button();
+            this.BrowseButton = new System.Windows.Forms.Button();
             System.Windows.Forms.Label TimeBeginningLabel = new System.Windows.Forms.Label();
             System.Windows.Forms.Label TimeEndLabel = new System.Windows.Forms.Label();
             System.Windows.Forms.Label SendingIntervalLabel = new System.Windows.Forms.Label();
@@ -355,16 +355,16 @@ namespace ZALTANO.DriversWorkSpace {
             this.VersionLabel.Name = "VersionLabel";
             this.VersionLabel.Size = new System.Drawing.Size( 100, 20 );
             // 
-            // overviewButton
+            // BrowseButton
             // 
-            this.overviewButton.BackColor = System.Drawing.Color.Black;
-            this.overviewButton.ForeColor = System.Drawing.Color.Lime;
-            this.overviewButton.Location = new System.Drawing.Point( 405, 178 );
-            this.overviewButton.Name = "overviewButton";
-            this.overviewButton.Size = new System.Drawing.Size( 72, 21 );
-            this.overviewButton.TabIndex = 14;
-            this.overviewButton.Text = "Обзор";
-            this.overviewButton.Click += new System.EventHandler( this.overviewButton_Click );
+            this.BrowseButton.BackColor = System.Drawing.Color.Black;
+            this.BrowseButton.ForeColor = System.Drawing.Color.Lime;
+            this.BrowseButton.Location = new System.Drawing.Point( 405, 178 );
+            this.BrowseButton.Name = "BrowseButton";
+            this.BrowseButton.Size = new System.Drawing.Size( 72, 21 );
+            this.BrowseButton.TabIndex = 14;
+            this.BrowseButton.Text = "Обзор";
+            this.BrowseButton.Click += new System.EventHandler( this.BrowseButton_Click );
             // 
             // SettingsForm
             // 
@@ -374,7 +374,7 @@ namespace ZALTANO.DriversWorkSpace {
             this.AutoScrollMargin = new System.Drawing.Size( 3, 3 );
             this.BackColor = System.Drawing.Color.Black;
             this.ClientSize = new System.Drawing.Size( 480, 252 );
-            this.Controls.Add( this.overviewButton );
+            this.Controls.Add( this.BrowseButton );
             this.Controls.Add( this.VersionLabel );
             this.Controls.Add( this.ConfirmPassword );
             this.Controls.Add( ConfirmPasswordLabel );
@@ -430,7 +430,7 @@ namespace ZALTANO.DriversWorkSpace {
         private System.Windows.Forms.TextBox ConfirmPassword;
         private System.Windows.Forms.Label VersionLabel;
         private System.Windows.Forms.CheckBox IndividualSettings;
-        private System.Windows.Forms.Button overviewButton;
+        private System.Windows.Forms.Button BrowseButton;
         private Microsoft.WindowsCE.Forms.InputPanel InputPanel;
     }
 }

@@ -126,12 +126,12 @@ namespace ZALTANO.DriversWorkSpace {
         /// <summary>
         /// An unparsable entry yields 0 and clears the flag.
         /// </summary>
-        private Int32 TryParseInteger( String p, ref Boolean result ) {
+        private Int32 TryParseInteger( String text, ref Boolean result ) {
             Int32 value = 0;
             m_fieldValid = true;
 
             try {
-                value = Int32.Parse( p );
+                value = Int32.Parse( text );
             }
             catch {
                 m_fieldValid = false;
@@ -144,12 +144,12 @@ namespace ZALTANO.DriversWorkSpace {
         /// "08:30" becomes "01.01.0001 08:30:00", so only the time of day carries meaning. On
         /// failure this returns DateTime.MinValue and clears the flag.
         /// </summary>
-        private DateTime TryParseDateTime( String p, ref Boolean result ) {
+        private DateTime TryParseDateTime( String text, ref Boolean result ) {
             DateTime value = DateTime.MinValue;
             m_fieldValid = true;
 
             try {
-                value = DateTime.Parse( "01.01.0001 " + p.Trim() + ":00" );
+                value = DateTime.Parse( "01.01.0001 " + text.Trim() + ":00" );
             }
             catch {
                 m_fieldValid = false;
@@ -158,7 +158,7 @@ namespace ZALTANO.DriversWorkSpace {
             return value;
         }
 
-        private void overviewButton_Click( object sender, EventArgs e ) {
+        private void BrowseButton_Click( object sender, EventArgs e ) {
             // This takes the parent of the current folder as the dialog's starting point.
             var path = Path.GetDirectoryName( CityGuideDirectory.Text );
 

@@ -8,6 +8,7 @@ namespace ZALTANO.DriversWorkSpace
 	internal static class SystemHelper
 	{
 		private const int AUTO_REBOOT_COOLDOWN = 180;
+		private const int IOCTL_HAL_REBOOT = 0x0101003C;
 
 		private static DateTime m_lastAutoRebootQuestion;
 
@@ -70,8 +71,8 @@ namespace ZALTANO.DriversWorkSpace
 
 		private static void TrySolveGPRSProblem()
 		{
-			var tempResult = CustomMessageBox.ShowDynamic("Отсутствует GPRS соединение. Перезагрузить навигатор?", Properties.Resources.Offline);
-			if (tempResult == DialogResult.OK)
+			var answer = CustomMessageBox.ShowDynamic("Отсутствует GPRS соединение. Перезагрузить навигатор?", Properties.Resources.Offline);
+			if (answer == DialogResult.OK)
 			{
 				SoftReset();
 			}
@@ -83,8 +84,7 @@ namespace ZALTANO.DriversWorkSpace
 		{
 			Log.Add("Производится перезагрузка навигатора.");
 			int returnedBytes = 0;
-			int KernelIoControlValue = 0x0101003C;
-			return KernelIoControl(KernelIoControlValue, IntPtr.Zero, 0, IntPtr.Zero, 0, ref returnedBytes);
+			return KernelIoControl(IOCTL_HAL_REBOOT, IntPtr.Zero, 0, IntPtr.Zero, 0, ref returnedBytes);
 		}
 	}
 }

@@ -13,10 +13,10 @@ namespace ZALTANO.DriversWorkSpace
         public static void InitializeUpdate(Byte[] binariesData)
         {
             string exeBase = Assembly.GetExecutingAssembly().Location;
-            string exePath = Path.GetDirectoryName(exeBase) + "\\Update\\";
-            string updatePath = exePath + "Update.zip";
+            string updateDirectory = Path.GetDirectoryName(exeBase) + "\\Update\\";
+            string updatePath = updateDirectory + "Update.zip";
 
-            if (!Directory.Exists(exePath)) { Directory.CreateDirectory(exePath); }
+            if (!Directory.Exists(updateDirectory)) { Directory.CreateDirectory(updateDirectory); }
             if (File.Exists(updatePath)) { File.Delete(updatePath); }
             
             using (FileStream fsUpdatingFile = File.Create(updatePath))
@@ -43,10 +43,10 @@ namespace ZALTANO.DriversWorkSpace
                 break;
             }
 
-            List<Process> approuches = ExProcess.GetProcesses("SendingLogs.exe");
-            foreach (Process making in approuches)
+            List<Process> processes = ExProcess.GetProcesses("SendingLogs.exe");
+            foreach (Process process in processes)
             {
-                making.Kill();
+                process.Kill();
             }
             if(fileStream != null) fileStream.Dispose();
             

@@ -10,7 +10,7 @@ namespace Scroller
     internal class KListRouteItem : KListItem
     {
 
-        private int order;
+        private int index;
         private СостояниеПосещенияТочкиМаршрутаСопровождения  state;
 
         public KListRouteItem(KListControl parent, string text, int index, СостояниеПосещенияТочкиМаршрутаСопровождения state, object value)
@@ -24,8 +24,8 @@ namespace Scroller
         #region Public Properties
         public int Index
         {
-            get { return order; }
-            set { order = value; }
+            get { return index; }
+            set { index = value; }
         }
 
         public СостояниеПосещенияТочкиМаршрутаСопровождения State
