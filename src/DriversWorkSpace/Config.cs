@@ -304,7 +304,7 @@ namespace ZALTANO.DriversWorkSpace
 
         public static Settings GetDefaultSettings()
         {
-            Settings rs = new Settings()
+            return new Settings()
             {
                 IndividualSettings = false,
                 SendingInterval = 60000,
@@ -317,8 +317,6 @@ namespace ZALTANO.DriversWorkSpace
                 TerminalIsAliveTimePeriod = 300000,
                 DataBaseDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\UTL.DataBase.sdf"
             };
-
-            return rs;
         }
 
         public static void SetDefaultIfEmpty()
@@ -401,11 +399,11 @@ namespace ZALTANO.DriversWorkSpace
                 m_autoSave = new Timer(state =>
                 {
                     Save();
-                }, null, 30000, -1);
+                }, null, 30000, Timeout.Infinite);
             }
             else
             {
-                m_autoSave.Change(30000, -1);
+                m_autoSave.Change(30000, Timeout.Infinite);
             }
         }
     }

@@ -12,8 +12,6 @@ namespace ZALTANO.DriversWorkSpace
     {
         internal static string s_dataBasePath;
 
-        private static string s_dataBaseDirectoryPath;
-
         /// <summary>
         /// Текущая версия базы данных.
         /// </summary>
@@ -56,15 +54,12 @@ namespace ZALTANO.DriversWorkSpace
         /// <returns>Создана новая база данных или версия изменилась.</returns>
         private static bool OpenOrCreate()
         {
-            bool result = false;
-
             string assemblyDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string dataBasePath = string.Format(@"{0}\{1}", assemblyDirectory, "SOLDEREX.DataBase.sdf");
             // A non-empty setting replaces the whole path, not just the folder. It is then used
             // directly as the file path.
-            s_dataBaseDirectoryPath = string.IsNullOrEmpty(Config.Settings.DataBaseDirectory) 
+            s_dataBasePath = string.IsNullOrEmpty(Config.Settings.DataBaseDirectory) 
                 ? dataBasePath : Config.Settings.DataBaseDirectory;
-            s_dataBasePath = s_dataBaseDirectoryPath;
             // AutoShrink Threshold is the percentage of free space at which SQL Server Compact
             // shrinks the file, here 20.
             string connectionString = string.Format("DataSource= {0}; AutoShrink Threshold = {1};",
@@ -81,8 +76,7 @@ namespace ZALTANO.DriversWorkSpace
 
             s_connection = new SqlCeConnection(connectionString);
             s_connection.Open();
-            result = CheckAndUpdateDataBaseVersion();
-            return result;
+            return CheckAndUpdateDataBaseVersion();
         }
 
         /// <summary>

@@ -91,8 +91,8 @@ namespace ZALTANO.DriversWorkSpace
                 WindowFinder.Find(process);
                 if (WindowFinder.Window != IntPtr.Zero) 
                 {
-                    int result = ShowWindow(WindowFinder.Window, ShowWindowCommands.Show);
-                    result = SetForegroundWindow(WindowFinder.Window);
+                    ShowWindow(WindowFinder.Window, ShowWindowCommands.Show);
+                    SetForegroundWindow(WindowFinder.Window);
                 }
             }
         }

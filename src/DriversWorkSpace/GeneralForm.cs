@@ -292,17 +292,17 @@ namespace ZALTANO.DriversWorkSpace
 
         public void LoadDefaultLogo()
         {
-            LoadLogo("Logo.bmp", ZALTANO.DriversWorkSpace.Properties.Resources.Logo);
+            LoadLogo("Logo.bmp", Properties.Resources.Logo);
         }
 
         public void LoadOfflineLogo()
         {
-            LoadLogo("LogoOffline.bmp", ZALTANO.DriversWorkSpace.Properties.Resources.LogoOffline);
+            LoadLogo("LogoOffline.bmp", Properties.Resources.LogoOffline);
         }
 
         public void LoadServerIsDeadLogo()
         {
-            LoadLogo("LogoServerProblem.bmp", ZALTANO.DriversWorkSpace.Properties.Resources.LogoServerProblem);
+            LoadLogo("LogoServerProblem.bmp", Properties.Resources.LogoServerProblem);
         }
 
         protected override void Dispose(bool disposing)

@@ -369,7 +369,7 @@ namespace ZALTANO.DriversWorkSpace
 				try
 				{
 					var currentRoutePoint = this.DeliveryList.SelectedItem.Value as RoutePoint;
-					message.RoutePointId = currentRoutePoint.RoutePointId.ToString();
+					message.RoutePointId = currentRoutePoint.RoutePointId;
 					message.HaulId = currentRoutePoint.HaulId;
 					message.SendingTime = DateTime.UtcNow;
 					message.SendingTimeSpecified = true;

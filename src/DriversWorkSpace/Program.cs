@@ -221,7 +221,6 @@ namespace ZALTANO.DriversWorkSpace
 
 			ApplySettings();
 
-			var terminalIsAliveTimePeriod = TimeSpan.FromMilliseconds(Config.Settings.TerminalIsAliveTimePeriod);
 			m_iAmAliveNotifier = new Thread(() =>
 				{
 					const int MIN_ALIVE_PERIOD = 60*1000; //минимум раз в минуту
@@ -418,7 +417,7 @@ namespace ZALTANO.DriversWorkSpace
 		public static void SaveRouteToDB(Exchange.Route route)
 		{
 			//кешируем маршрут, полученный от сервера
-			String routeToCache = ZALTANO.DriversWorkSpace.SerializeHelper.CompressData<Exchange.Route>(route);
+			String routeToCache = SerializeHelper.CompressData(route);
 
 			try
 			{

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALTANO.DriversWorkSpace;
 using System.Runtime.InteropServices;
 
 namespace ZALTANO.DriversWorkSpace
@@ -201,9 +200,9 @@ namespace ZALTANO.DriversWorkSpace
 		{
 			// COLORREF имеет вид 0x00BBGGRR: старший байт (альфа) остаётся нулевым
 			int win32 = 0;
-			win32 += (int)(color.B) << 16;
-			win32 += (int)(color.G) << 8;
-			win32 += (int)color.R;
+			win32 += color.B << 16;
+			win32 += color.G << 8;
+			win32 += color.R;
 			return win32;
 		}
 

@@ -351,7 +351,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
             }
             catch (Exception ex)
             {
-                ZALTANO.DriversWorkSpace.Log.Add("Ошибка проверки интернет соединения.", ex);
+                Log.Add("Ошибка проверки интернет соединения.", ex);
                 text = "Невозможно определить интернет соединение.";
             }
 
@@ -419,8 +419,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
                     {
                         if (MessagesListUpdated != null)
                         {
-                            ZALTANO.DriversWorkSpace.Exchange.Message wrappedMessage = messageList.Message;
-                            MessagesListUpdated(wrappedMessage);
+                            MessagesListUpdated(messageList.Message);
                         }
 
                     }
@@ -560,14 +559,14 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
             var prevUnsentDataTime = DateTime.MinValue;
             do
             {
-                var selectUnsentData = string.Format(@"
+                var selectUnsentData = @"
                                 SELECT TOP (1)
                                   Id,
                                   Value
                                 FROM
                                   MonitoringData
                                 WHERE
-                                 Sended = 0");
+                                 Sended = 0";
                 var compressedDataBase64 = DataBase.Execute(selectUnsentData, (reader) =>
                 {
                     string result = null;
@@ -618,9 +617,9 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
 
             using (MemoryStream ms = new MemoryStream())
             using (MemoryStream targetStream = new MemoryStream())
-            using (var zipStream = new System.IO.Compression.GZipStream(targetStream, System.IO.Compression.CompressionMode.Compress, true))
+            using (var zipStream = new GZipStream(targetStream, CompressionMode.Compress, true))
             {
-                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(MonitoringData[]));
+                XmlSerializer serializer = new XmlSerializer(typeof(MonitoringData[]));
                 // Снчала сериализуем все данные в поток
                 serializer.Serialize(ms, sendData);
 
@@ -688,14 +687,14 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
 
         private void SendUnsentMessages(BasicHttpBinding_IDataExchange client)
         {
-            var selectUnsentData = string.Format(@"
+            var selectUnsentData = @"
                                 SELECT
                                   Time,
                                   MessageId
                                 FROM
                                   UnsentMessages
                                 WHERE
-                                 Sended = 0");
+                                 Sended = 0";
             var messages = DataBase.Execute(selectUnsentData, (reader) =>
             {
                 var result = new List<MessageRecord>(8);
@@ -787,7 +786,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
 
         private void SendUnsentSMSMessages(BasicHttpBinding_IDataExchange client)
         {
-            var selectUnsentData = string.Format(@"
+            var selectUnsentData = @"
                                 SELECT
                                   Time,
                                   MessageId,
@@ -795,7 +794,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
                                 FROM
                                   UnsentSMSMessages
                                 WHERE
-                                 Sended = 0");
+                                 Sended = 0";
             var messages = DataBase.Execute(selectUnsentData, (reader) =>
             {
                 var result = new List<MessageSMSRecord>(8);
