@@ -43,11 +43,11 @@ namespace ZALTANO.DriversWorkSpace
         private void PrepareForms()
         {
             HaulForm = new HaulForm();
-            HaulForm.MessageSended += new Action<Message, string>((Message msg, string idDelivery) =>
+            HaulForm.MessageSended += (msg, idDelivery) =>
             {
                 if (SMSMessageSended != null)
                     SMSMessageSended(msg, idDelivery);
-            });
+            };
 
             m_messagesForm = new MessagesForm();
             m_messagesForm.SettingsChanged += () =>

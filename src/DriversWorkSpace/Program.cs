@@ -274,8 +274,7 @@ namespace ZALTANO.DriversWorkSpace
 				Config.SetDefaultIfEmpty();
 				ApplySettings();
 				Config.Save();
-				Delegate action = Delegate.CreateDelegate(typeof(Action<bool>), m_generalForm, typeof(GeneralForm).GetMethod("UpdateSettings"));
-				m_generalForm.Invoke(action, new object[] { true });
+				m_generalForm.Invoke(new Action<bool>(m_generalForm.UpdateSettings), new object[] { true });
 			};
 
 			m_messageManager.RouteUpdated += UpdateRoute;
@@ -328,8 +327,7 @@ namespace ZALTANO.DriversWorkSpace
 					Config.SMSMessages = smsMessages;
 				}
 				Config.Save();
-				Delegate action = Delegate.CreateDelegate(typeof(Action), m_generalForm, typeof(GeneralForm).GetMethod("UpdateMessagesList"));
-				m_generalForm.Invoke(action);
+				m_generalForm.Invoke(new Action(m_generalForm.UpdateMessagesList));
 			};
 
 			m_messageManager.MessagesListUpdated += (message) =>
@@ -342,8 +340,7 @@ namespace ZALTANO.DriversWorkSpace
 						var messages = Config.Messages;
 						messages.Add(message);
 						Config.Messages = messages;
-						Delegate action = Delegate.CreateDelegate(typeof(Action), m_generalForm, typeof(GeneralForm).GetMethod("UpdateMessagesList"));
-						m_generalForm.Invoke(action);
+						m_generalForm.Invoke(new Action(m_generalForm.UpdateMessagesList));
 					}
 					else
 					{
