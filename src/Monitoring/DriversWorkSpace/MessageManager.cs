@@ -18,7 +18,7 @@ using System.Data.SqlServerCe;
 namespace ZALTANO.Monitoring.DriversWorkSpace
 {
     /// <summary>
-    /// Управлением сообщениями.
+    /// Управление сообщениями.
     /// </summary>
     public class MessageManager
     {
@@ -103,7 +103,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
             }
         }
         /// <summary>
-        /// Содержит адресс сервера.
+        /// Содержит адрес сервера.
         /// </summary>
         public string Server { get; set; }
         /// <summary>
@@ -138,7 +138,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
         public event Action RouteRemoved;
         public event Action<string> RoutePointVisited;
         /// <summary>
-        /// Происходит после возниконвения исключения при взаимодействии с сервером.
+        /// Происходит после возникновения исключения при взаимодействии с сервером.
         /// </summary>
         public event Action<Exception> Error;
 
@@ -620,7 +620,7 @@ namespace ZALTANO.Monitoring.DriversWorkSpace
             using (var zipStream = new GZipStream(targetStream, CompressionMode.Compress, true))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(MonitoringData[]));
-                // Снчала сериализуем все данные в поток
+                // Сначала сериализуем все данные в поток
                 serializer.Serialize(ms, sendData);
 
                 // Затем из потока постепенно копируем в Zip-ный поток
