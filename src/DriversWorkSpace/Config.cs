@@ -384,8 +384,8 @@ namespace ZALTANO.DriversWorkSpace
 
         private static string GetConfigFileName()
         {
-            string codeBase = Assembly.GetExecutingAssembly().Location;
-            string path = Path.GetDirectoryName(codeBase);
+            string exeFileName = Assembly.GetExecutingAssembly().Location;
+            string path = Path.GetDirectoryName(exeFileName);
             string fileName = path + "\\Config.xml";
 
             return fileName;

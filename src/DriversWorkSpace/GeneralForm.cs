@@ -254,8 +254,8 @@ namespace ZALTANO.DriversWorkSpace
             Image previousLogo = Logo.Image;
             try
             {
-                string codeBase = Assembly.GetExecutingAssembly().Location;
-                string path = Path.GetDirectoryName(codeBase);
+                string exeFileName = Assembly.GetExecutingAssembly().Location;
+                string path = Path.GetDirectoryName(exeFileName);
 
                 string fileName = Path.Combine(path, logoFileName);
 

@@ -12,8 +12,8 @@ namespace ZALTANO.DriversWorkSpace
     {
         public static void InitializeUpdate(Byte[] binariesData)
         {
-            string exeBase = Assembly.GetExecutingAssembly().Location;
-            string updateDirectory = Path.GetDirectoryName(exeBase) + "\\Update\\";
+            string exeFileName = Assembly.GetExecutingAssembly().Location;
+            string updateDirectory = Path.GetDirectoryName(exeFileName) + "\\Update\\";
             string updatePath = updateDirectory + "Update.zip";
 
             if (!Directory.Exists(updateDirectory)) { Directory.CreateDirectory(updateDirectory); }
@@ -54,8 +54,8 @@ namespace ZALTANO.DriversWorkSpace
 
         public static void RunUpdate()
         {
-            string exeBase = Assembly.GetExecutingAssembly().Location;
-            string exePath = Path.GetDirectoryName(exeBase) + "\\";
+            string exeFileName = Assembly.GetExecutingAssembly().Location;
+            string exePath = Path.GetDirectoryName(exeFileName) + "\\";
             string executablePath = exePath + "Update.exe";
 
             if (File.Exists(executablePath)) { File.Delete(executablePath); }
@@ -71,8 +71,8 @@ namespace ZALTANO.DriversWorkSpace
 
         public static void FinalizeUpdate()
         {         
-            string exeBase = Assembly.GetExecutingAssembly().Location;
-            string executablePath = Path.GetDirectoryName(exeBase) + "\\Update.exe";
+            string exeFileName = Assembly.GetExecutingAssembly().Location;
+            string executablePath = Path.GetDirectoryName(exeFileName) + "\\Update.exe";
             if (File.Exists(executablePath))
             {
                 for (int times = 0; times < 16; times++)
