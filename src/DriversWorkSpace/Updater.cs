@@ -55,8 +55,8 @@ namespace ZALTANO.DriversWorkSpace
         public static void RunUpdate()
         {
             string exeFileName = Assembly.GetExecutingAssembly().Location;
-            string exePath = Path.GetDirectoryName(exeFileName) + "\\";
-            string executablePath = exePath + "Update.exe";
+            string exeDirectory = Path.GetDirectoryName(exeFileName) + "\\";
+            string executablePath = exeDirectory + "Update.exe";
 
             if (File.Exists(executablePath)) { File.Delete(executablePath); }
 

@@ -15,8 +15,8 @@ namespace ZALTANO.DriversWorkSpace.Update
 	{
 		private static void Main(string[] args)
 		{
-			string exePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-			string updatePath = Path.Combine(Path.Combine(exePath, "Update"), "Update.zip");
+			string exeDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			string updatePath = Path.Combine(Path.Combine(exeDirectory, "Update"), "Update.zip");
 
 			try
 			{
@@ -36,7 +36,7 @@ namespace ZALTANO.DriversWorkSpace.Update
 			{
 				foreach (ZipArchiveEntry entry in archive.Entries)
 				{
-					string fileName = Path.Combine(exePath, entry.FullName);
+					string fileName = Path.Combine(exeDirectory, entry.FullName);
 					Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 					if (entry.Name.Length > 0)
 					{
@@ -46,7 +46,7 @@ namespace ZALTANO.DriversWorkSpace.Update
 			}
 			File.Delete(updatePath);
 
-			Process.Start(new ProcessStartInfo(Path.Combine(exePath, "DriversWorkplace.exe"), "/AfterUpdate"));
+			Process.Start(new ProcessStartInfo(Path.Combine(exeDirectory, "DriversWorkplace.exe"), "/AfterUpdate"));
 		}
 	}
 }
